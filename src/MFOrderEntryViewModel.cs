@@ -908,7 +908,7 @@ namespace MutualFundPlugin
             }
 
             scrip = targetwin.ScripSearchBox.GetSelectedScrip();
-            if (!MutualFundStores.uftactions.ORD_ValidatePrice(Amount.ToString(), scrip, targetwin.Amttxt, targetwin, "Amount"))
+            if (!MutualFundStores.uftactions.ORD_ValidatePrice(targetwin.Amttxt.Text, scrip, targetwin.Amttxt, targetwin, "Amount"))
             {
                 return false;
             }
@@ -1088,16 +1088,16 @@ namespace MutualFundPlugin
 
         public void OnModidyOrderResponse(IExtensible Response, bool IsEndofResp, byte[] EchoBack, byte[] Payload)
         {
-
+            OrderAck ordack = Response as OrderAck;
             Application.Current.Dispatcher.Invoke(() =>
             {
                 if (!IsEndofResp)
                 {
-
+                    MutualFundUtils.BuildOrderAckMsg(ordack);
                 }
                 else
                 {
-
+                    MutualFundUtils.CheckForErrCode(Payload, "ORDER");
                 }
             }
             );

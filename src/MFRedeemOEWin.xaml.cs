@@ -62,15 +62,12 @@ namespace MutualFundPlugin
 
         private void AllUnitCheckbox_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-
-
-
+            ViewRedeem.SetAllUnits(true);
         }
 
         private void AllUnitCheckbox_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
-
-
+            ViewRedeem.SetAllUnits(false);
         }
        
         private void titleBar_MouseDow(object sender, MouseButtonEventArgs e)

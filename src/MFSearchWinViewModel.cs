@@ -511,7 +511,7 @@ namespace MutualFundPlugin
                                     // This check stops the same stored item from being added twice
                                     // when the saved data repeats it or the list already holds it.
                                     if (!MFWatchList.Contains(twatchitem))
-                                        MFWatchList.Add(twatchitem);
+                                        AddtoWatchList(twatchitem);
                                 }
                                 else
                                 {

@@ -19,6 +19,7 @@ namespace MutualFundPlugin
         public bool isPredDefWatch = false;
         private MFSearchWinViewModel ViewWatch;
         private Window mainwin = null;
+        private bool isscriploaded = false;
 
         public MutualFundSearchWin()
         {
@@ -104,6 +105,7 @@ namespace MutualFundPlugin
         public override void OnInvokeDockWindow(object[] arrParams)
         {
             base.OnInvokeDockWindow(arrParams);
+            SetScripSearch();
             RestoreLayOut();
             if (strGroupName == "MFWatch" && MutualFundStores.IsBstarDownloaded)
             {
@@ -117,6 +119,29 @@ namespace MutualFundPlugin
                     if (mainwin != null)
                         mainwin.Closing += window_Closing;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Sets up the search box once, on the first open, since the window is created before the
+        /// database is handed in. The callback reads ViewWatch when it runs, so a group window
+        /// adds to the model that LoadMarketWatch bound.
+        /// </summary>
+        private void SetScripSearch()
+        {
+            if (!isscriploaded)
+            {
+                ScripSearchBox.SetTargetDbRef(MutualFundStores.uftdb);
+                ScripSearchBox.SetExchToLookUp("BSTAR");
+                ScripSearchBox.HideSearchButton(false);
+                ScripSearchBox.SetScripSelectionCallBack(() => ViewWatch.OnScripSelection());
+                ScripSearchBox.ShowHideColumns(false, false, false, false, true, false, false, false, false, true, false);
+                ScripSearchBox.SetColumnWidth("CompanyName", 400);
+                ScripSearchBox.SetDefaultToolTip("Scheme Code Search, Scheme Name Search");
+                ScripSearchBox.ChangeColumnHeader("TradingSymbol", "SchemeCode");
+                ScripSearchBox.ChangeColumnHeader("CompanyName", "SchemeName");
+
+                isscriploaded = true;
             }
         }
 

@@ -14,7 +14,9 @@ namespace Example
             StandInHost host = new StandInHost();
             MutualFundPlugin.MFPlugin plugin = new MutualFundPlugin.MFPlugin();
             plugin.InitPlugin(host.NorenApi, host.OrderApi, host.ReqApi, host.Actions, host.Db);
-            app.Run(new MainWindow(host, plugin));
+            // The plug-in's windows are created first, so the main window is named as such.
+            app.MainWindow = new MainWindow(host, plugin);
+            app.Run(app.MainWindow);
         }
     }
 }

@@ -436,7 +436,7 @@ namespace MutualFundPlugin
                 {
                     poParams.DpTrans = Char.IsDigit(details.DpAcctNums[0][0]) ? MutualFundConstants.TXN_MODE_CDSL : MutualFundConstants.TXN_MODE_NSDL;
                     string remarks = "Redeem MF Order for Mutual Fund :" + poParams.TradingSymbol + " Quantity :" + poParams.QtyToFill.ToString() + " DP Trans :" + poParams.DpTrans;
-                    OrderHandler.PlaceMFOrder(new OnResponse(OnPlaceOrderResponse), poParams, remarks);
+                    OrderHandler.PlaceMFOrder(new OnResponse(MutualFundStores._viewMForderentry.OnPlaceOrderResponse), poParams, remarks);
                 }
                 else
                 {
@@ -446,22 +446,6 @@ namespace MutualFundPlugin
                 }
                 PlaceOrderParamsMap.Remove(sequence);
             }
-        }
-
-        public void OnPlaceOrderResponse(IExtensible Response, bool IsEndofResp, byte[] EchoBack, byte[] Payload)
-        {
-            OrderAck ordack = Response as OrderAck;
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                if (!IsEndofResp)
-                {
-                    MutualFundUtils.BuildOrderAckMsg(ordack);
-                }
-                else
-                {
-                    MutualFundUtils.CheckForErrCode(Payload, "ORDER");
-                }
-            });
         }
 
         /// <summary>

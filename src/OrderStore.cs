@@ -143,26 +143,7 @@ namespace MutualFundPlugin
             cop.NorenOrdNum = GeneralConvertor.GetULongValue(row.OrderNum);
             cop.SrcUserId = MutualFundStores.NorenApi.GetUserId();
             cop.OrdSrc = "TT";
-            OrderHandler.CancelMFOrder(new OnResponse(OnCancelOrderResponse), cop);
-        }
-
-        /// <summary>
-        /// Handled as the reply to placing an order: the acknowledgement, then the status.
-        /// </summary>
-        public void OnCancelOrderResponse(IExtensible Response, bool IsEndofResp, byte[] EchoBack, byte[] Payload)
-        {
-            OrderAck ordack = Response as OrderAck;
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                if (!IsEndofResp)
-                {
-                    MutualFundUtils.BuildOrderAckMsg(ordack);
-                }
-                else
-                {
-                    MutualFundUtils.CheckForErrCode(Payload, "ORDER");
-                }
-            });
+            OrderHandler.CancelMFOrder(new OnResponse(MutualFundStores._viewMForderentry.OnPlaceOrderResponse), cop);
         }
     }
 }

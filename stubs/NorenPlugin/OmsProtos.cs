@@ -60,7 +60,6 @@ namespace OmsProtos
     public class OrderAck : Extensible
     {
         [ProtoMember(1)] public ulong NorenOrdNum { get; set; }
-        [ProtoMember(2)] public string RejReason { get; set; }
     }
 
     /// <summary>An order as the order book and the order updates carry it.</summary>

@@ -8,7 +8,7 @@ namespace MutualFundPlugin.Tests
     {
         private static Scripdetails Details(long nav)
         {
-            return new Scripdetails() { ExchSeg = "BSTAR", Token = "101", TradingSymbol = "AXIS-G", CompanyName = "Axis Bluechip", Nav = nav, MinLotSize = 500000, PreciPoints = 2, Multiplier = 1, PriceMultiplier = 1, QtyPrecision = 3 };
+            return new Scripdetails() { ExchSeg = "BSTAR", Token = "101", TradingSymbol = "ALPHA-G", CompanyName = "Alpha Bluechip", Nav = nav, MinLotSize = 500000, PreciPoints = 2, Multiplier = 1, PriceMultiplier = 1, QtyPrecision = 3 };
         }
 
         [Fact]

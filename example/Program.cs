@@ -13,10 +13,11 @@ namespace Example
             Application app = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
             StandInHost host = new StandInHost();
             MutualFundPlugin.MFPlugin plugin = new MutualFundPlugin.MFPlugin();
+            // The host's main window exists before the plug-in starts, so it is the application's
+            // main window whose closing the plug-in's windows hook.
+            MainWindow main = new MainWindow(host, plugin);
             plugin.InitPlugin(host.NorenApi, host.OrderApi, host.ReqApi, host.Actions, host.Db);
-            // The plug-in's windows are created first, so the main window is named as such.
-            app.MainWindow = new MainWindow(host, plugin);
-            app.Run(app.MainWindow);
+            app.Run(main);
         }
     }
 }

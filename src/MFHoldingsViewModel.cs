@@ -183,11 +183,7 @@ namespace MutualFundPlugin
                     foreach (HoldingsItem row in _replyRows)
                     {
                         MFHoldingsList.Add(row);
-                        if (!OrderStore.scripsmap.ContainsKey(row.Token))
-                        {
-                            ReqHandler.Send_GetScripsInfoRequest(new OnResponse(MutualFundStores.scripstore.OnScripStoreInfoResponse), row.Exchange, row.Token);
-                            OrderStore.scripsmap.Add(row.Token, 0);
-                        }
+                        OrderStore.RequestScripInfoOnce(row.Exchange, row.Token);
                     }
                     _replyRows.Clear();
                     EnableRefreshButton = true;

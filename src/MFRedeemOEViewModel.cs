@@ -297,13 +297,9 @@ namespace MutualFundPlugin
             if (targetwin != null)
             {
                 ScripData scrip = targetwin.ScripSearchBox.GetSelectedScrip();
-                if (scrip != null && !OrderStore.scripsmap.ContainsKey(scrip.Token))
-                {
-                    ReqHandler.Send_GetScripsInfoRequest(new OnResponse(MutualFundStores.scripstore.OnScripStoreInfoResponse), scrip.Exchange, scrip.Token);
-                    OrderStore.scripsmap.Add(scrip.Token, 0);
-                }
                 if (scrip != null)
                 {
+                    OrderStore.RequestScripInfoOnce(scrip.Exchange, scrip.Token);
                     CurrentScripInfo = scrip;
                     targetwin.Qtytxt.SetTickSize(CurrentScripInfo);
                 }

@@ -88,10 +88,19 @@ namespace MutualFundPlugin
             else
                 book[book.IndexOf(row)] = item;
 
-            if (!string.IsNullOrEmpty(item.Token) && !scripsmap.ContainsKey(item.Token))
+            if (!string.IsNullOrEmpty(item.Token))
+                RequestScripInfoOnce(item.Exchange, item.Token);
+        }
+
+        /// <summary>
+        /// Asks for a scheme's info into the ScripStore, once per token.
+        /// </summary>
+        public static void RequestScripInfoOnce(string exch, string token)
+        {
+            if (!scripsmap.ContainsKey(token))
             {
-                ReqHandler.Send_GetScripsInfoRequest(new OnResponse(MutualFundStores.scripstore.OnScripStoreInfoResponse), item.Exchange, item.Token);
-                scripsmap.Add(item.Token, 0);
+                ReqHandler.Send_GetScripsInfoRequest(new OnResponse(MutualFundStores.scripstore.OnScripStoreInfoResponse), exch, token);
+                scripsmap.Add(token, 0);
             }
         }
 

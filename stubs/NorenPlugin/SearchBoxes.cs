@@ -15,7 +15,8 @@ namespace UFTrader.CustomControls
 {
     /// <summary>
     /// A text box that looks schemes up as the user types and shows them in a drop-down list;
-    /// Enter or a double click picks the selected rows and runs the selection callback.
+    /// the rows highlighted there are the box's selection, and Enter or a double click picks them
+    /// and runs the selection callback.
     /// </summary>
     public class NpScripSearchBox : UserControl
     {
@@ -91,6 +92,7 @@ namespace UFTrader.CustomControls
             };
             searchText.PreviewKeyDown += SearchText_PreviewKeyDown;
             searchButton.Click += (s, e) => Search();
+            results.SelectionChanged += (s, e) => picked = results.SelectedItems.OfType<ScripData>().ToList();
             results.PreviewKeyDown += Results_PreviewKeyDown;
             results.MouseDoubleClick += (s, e) => PickSelectedRows();
         }
@@ -160,19 +162,19 @@ namespace UFTrader.CustomControls
             Keyboard.Focus(searchText);
         }
 
-        /// <summary>The (first) picked scheme, or null.</summary>
+        /// <summary>The (first) highlighted or picked scheme, or null.</summary>
         public ScripData GetSelectedScrip()
         {
             return picked.FirstOrDefault();
         }
 
-        /// <summary>Every picked scheme (ScripData rows).</summary>
+        /// <summary>Every highlighted or picked scheme (ScripData rows).</summary>
         public List<object> GetAllSelectedItem()
         {
             return picked.Cast<object>().ToList();
         }
 
-        /// <summary>False, with the message shown and the focus on the box, when nothing is picked.</summary>
+        /// <summary>False, with the message shown and the focus on the box, when nothing is highlighted or picked.</summary>
         public bool IsScripSelected(Window owner, string strMsg)
         {
             if (picked.Count > 0)
@@ -300,7 +302,7 @@ namespace UFTrader.CustomControls
 
     /// <summary>
     /// An editable account picker: typing lists matching accounts; choosing one or pressing Enter
-    /// makes it the selected account and runs the selection callback.
+    /// on a known account makes it the selected account and runs the selection callback.
     /// </summary>
     public class NpClientSearchBox : UserControl
     {
@@ -419,13 +421,17 @@ namespace UFTrader.CustomControls
             }
         }
 
-        /// <summary>Makes the account the selected one and runs the callback (an empty text selects none).</summary>
+        /// <summary>
+        /// Selects the account that the database finds for the text (ignoring case, as the drop-down
+        /// matches, and in the database's spelling) and runs the callback; any other text selects none.
+        /// </summary>
         private void Commit(string acct)
         {
             acct = (acct ?? string.Empty).Trim();
-            selectedAccount = acct;
-            SetText(acct);
-            if (acct.Length > 0)
+            selectedAccount = (acct.Length == 0 || db == null ? null
+                : db.SearchAccounts(acct).FirstOrDefault(a => string.Equals(a, acct, StringComparison.OrdinalIgnoreCase))) ?? string.Empty;
+            SetText(selectedAccount);
+            if (selectedAccount.Length > 0)
             {
                 selectionCallBack?.Invoke();
             }

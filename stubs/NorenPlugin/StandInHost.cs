@@ -20,11 +20,12 @@ namespace NorenPlugin
         public StandInHost()
         {
             Seed = HostSeed.Load();
-            StandInServer server = new StandInServer(Seed);
+            StandInActions actions = new StandInActions(Seed);
+            StandInServer server = new StandInServer(Seed, actions.GetApplicationAppDataPath());
             NorenApi = server;
             OrderApi = server;
             ReqApi = server;
-            Actions = new StandInActions(Seed);
+            Actions = actions;
             Db = new StandInDb(Seed);
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for the trading terminal's link to its order server, and for that server: an in-memory
-// server that keeps the orders, saved user data and mandates sent to it and answers each request
-// from the seed and from what was sent before. Replies come on a background thread after the send
+// server that keeps the orders and mandates sent to it, keeps the saved user data in a file of the
+// host's app-data folder, and answers each request from the seed and from what was sent before. Replies come on a background thread after the send
 // returns, one request after another, as a network server's would.
 using System;
 using System.Collections.Generic;
@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Json;
 using System.Threading.Tasks;
 using OmsProtos;
 using ProtoBuf;
@@ -22,13 +23,18 @@ namespace NorenPlugin
         private readonly List<(string[] Keys, NorenApiSubscriptionBase Subscription)> subscriptions = new List<(string[], NorenApiSubscriptionBase)>();
         private readonly List<SafBroadcastParams> orders = new List<SafBroadcastParams>();
         private readonly Dictionary<string, UserDataStore> userData = new Dictionary<string, UserDataStore>();
+        private readonly string userDataFile;
         private ulong lastOrderNum = 24100000000;
         private int lastMandate = 1000;
         private Task queue = Task.CompletedTask;
 
-        public StandInServer(HostSeed seed)
+        /// <summary>Reads the user data saved in the app-data folder by an earlier run.</summary>
+        public StandInServer(HostSeed seed, string appDataPath)
         {
             this.seed = seed;
+            userDataFile = Path.Combine(appDataPath, "StandInUserData.json");
+            if (File.Exists(userDataFile))
+                userData = JsonSerializer.Deserialize<Dictionary<string, UserDataStore>>(File.ReadAllText(userDataFile));
         }
 
         public string GetBrokerId() { return seed.BrokerId; }
@@ -254,6 +260,7 @@ namespace NorenPlugin
                 {
                     UserDataStore req = FromBytes<UserDataStore>(body);
                     userData[req.User + "|" + req.Type + "|" + req.Name] = req;
+                    File.WriteAllText(userDataFile, JsonSerializer.Serialize(userData));
                     return "0";
                 }
                 case "udsGetData":

@@ -1,7 +1,8 @@
 // Stand-in for the trading terminal's link to its order server, and for that server: an in-memory
 // server that keeps the orders and mandates sent to it, keeps the saved user data in a file of the
-// host's app-data folder, and answers each request from the seed and from what was sent before. Replies come on a background thread after the send
-// returns, one request after another, as a network server's would.
+// host's app-data folder, and answers each request from the seed and from what was sent before.
+// Replies come on a background thread after the send returns, one request after another, as a
+// network server's would.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -291,7 +291,6 @@ namespace UFTrader.CustomControls
             {
                 return;
             }
-            picked = rows;
             resultsPopup.IsOpen = false;
             SetText(rows[0].TradingSymbol);
             FocusSearchBox();
@@ -428,8 +427,7 @@ namespace UFTrader.CustomControls
         private void Commit(string acct)
         {
             acct = (acct ?? string.Empty).Trim();
-            selectedAccount = (acct.Length == 0 || db == null ? null
-                : db.SearchAccounts(acct).FirstOrDefault(a => string.Equals(a, acct, StringComparison.OrdinalIgnoreCase))) ?? string.Empty;
+            selectedAccount = db?.SearchAccounts(acct).FirstOrDefault(a => string.Equals(a, acct, StringComparison.OrdinalIgnoreCase)) ?? string.Empty;
             SetText(selectedAccount);
             if (selectedAccount.Length > 0)
             {

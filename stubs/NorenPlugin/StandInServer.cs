@@ -23,7 +23,7 @@ namespace NorenPlugin
         private readonly Dictionary<string, NorenApiResponseBase> handlers = new Dictionary<string, NorenApiResponseBase>();
         private readonly List<(string[] Keys, NorenApiSubscriptionBase Subscription)> subscriptions = new List<(string[], NorenApiSubscriptionBase)>();
         private readonly List<SafBroadcastParams> orders = new List<SafBroadcastParams>();
-        private readonly Dictionary<string, UserDataStore> userData = new Dictionary<string, UserDataStore>();
+        private readonly Dictionary<string, UserDataStore> userData;
         private readonly string userDataFile;
         private ulong lastOrderNum = 24100000000;
         private int lastMandate = 1000;
@@ -34,8 +34,9 @@ namespace NorenPlugin
         {
             this.seed = seed;
             userDataFile = Path.Combine(appDataPath, "StandInUserData.json");
-            if (File.Exists(userDataFile))
-                userData = JsonSerializer.Deserialize<Dictionary<string, UserDataStore>>(File.ReadAllText(userDataFile));
+            userData = File.Exists(userDataFile)
+                ? JsonSerializer.Deserialize<Dictionary<string, UserDataStore>>(File.ReadAllText(userDataFile))
+                : new Dictionary<string, UserDataStore>();
         }
 
         public string GetBrokerId() { return seed.BrokerId; }

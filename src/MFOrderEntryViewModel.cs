@@ -776,8 +776,8 @@ namespace MutualFundPlugin
 
         /// <summary>
         /// Modifies the order held in CurrentObItem, keeping its order number. Quantity is
-        /// recomputed from the current watch item's NAV, so a scrip missing from the scrip store
-        /// has no NAV to compute from.
+        /// recomputed from the scheme's NAV in the scrip store; a scheme missing there is reported
+        /// and nothing is sent.
         /// </summary>
         public void PlacePurchaseModifyOrder()
         {
@@ -793,6 +793,11 @@ namespace MutualFundPlugin
 
                 scrip = targetwin.ScripSearchBox.GetSelectedScrip();
                 MFWatchItem watchitemOfScrip = MutualFundStores.scripstore.GetScripInfo(scrip.Exchange + "|" + scrip.Token);
+                if (watchitemOfScrip == null)
+                {
+                    MutualFundStores.uftactions.ShowMessageBox(null, "Scrip Info", "Scrip Info Not Found", ApiConstants.IconType.Info);
+                    return;
+                }
                 moo.QtyToFill = MutualFundUtils.GetPurchaseQtyToFill(watchitemOfScrip.NAV, watchitemOfScrip.QtyPrecision, Amount);
 
                 moo.PriceToFill = GeneralConvertor.ConvertRupeesToPaisa(Amount, scrip);
@@ -1065,14 +1070,13 @@ namespace MutualFundPlugin
                 {
                     if (details != null)
                     {
+                        // The details are cached before the order is sent, so a failure in
+                        // SendPlaceOrderRequest removes these details and they are fetched again.
+                        MutualFundStores.entitystore.AddtoClientDetailsMap(details);
                         if (sequnce != 0)
                         {
-                            // The order is sent before the details are cached. A failure in
-                            // SendPlaceOrderRequest can remove the cached entry for the account,
-                            // and that removal only reaches details stored earlier.
                             SendPlaceOrderRequest(sequnce, details);
                         }
-                        MutualFundStores.entitystore.AddtoClientDetailsMap(details);
                     }
                 }
                 else

@@ -445,8 +445,8 @@ namespace MutualFundPlugin
         }
 
         /// <summary>
-        /// A non-zero echoed sequence sends the redemption parked under it; the details are kept
-        /// either way, and the DP id shown is refreshed at the end.
+        /// The details are kept, then a non-zero echoed sequence sends the redemption parked under
+        /// it (details with no DP number are dropped there); the DP id shown is refreshed at the end.
         /// </summary>
         public void OnGetClientDetailsResp(IExtensible Response, bool IsEndofResp, byte[] EchoBack, byte[] Payload)
         {
@@ -461,11 +461,11 @@ namespace MutualFundPlugin
                 {
                     if (details != null)
                     {
+                        MutualFundStores.entitystore.AddtoClientDetailsMap(details);
                         if (sequence != 0)
                         {
                             SendRedeemOrderRequest(sequence, details);
                         }
-                        MutualFundStores.entitystore.AddtoClientDetailsMap(details);
                     }
                 }
                 else

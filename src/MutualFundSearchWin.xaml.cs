@@ -70,12 +70,13 @@ namespace MutualFundPlugin
 
         public void LoadMarketWatch(string group)
         {
-            // If the group has no model, the return skips rebinding, so DataContext stays as it
-            // was.
-            ViewWatch = MutualFundStores._groups.getModel(group);
-            if (ViewWatch == null)
+            // If the group has no model, the return skips rebinding, so ViewWatch and DataContext
+            // stay as they were.
+            MFSearchWinViewModel model = MutualFundStores._groups.getModel(group);
+            if (model == null)
                 return;
 
+            ViewWatch = model;
             this.DataContext = ViewWatch;
             ViewWatch.SetTargetWin(this);
         }

@@ -102,12 +102,12 @@ namespace MutualFundPlugin
                 }
                 // The holdings and order book layouts share the MutualFundLayout folder under the
                 // app data root.
-                string pluginAppDataPath = Path.Combine(uFTAppDataRootDirPath, "MutualFundLayout");
+                string pluginAppDataPath = Path.Combine(uFTAppDataRootDirPath, MutualFundConstants.WORKSPACE_LAYOUT);
                 if (!Directory.Exists(pluginAppDataPath))
                 {
                     Directory.CreateDirectory(pluginAppDataPath);
                 }
-                string layoutFilePath = Path.Combine(pluginAppDataPath, "MFHoldingsLayout.xml");
+                string layoutFilePath = Path.Combine(pluginAppDataPath, MutualFundConstants.MF_HOLDINGS_LAYOUT);
                 // If the grid is not yet created, the save is skipped.
                 this.uiGridTriggerOB?.SaveLayoutToXml(layoutFilePath);
             }
@@ -123,14 +123,14 @@ namespace MutualFundPlugin
                 {
                     return;
                 }
-                string pluginAppDataPath = Path.Combine(uFTAppDataRootDirPath, "MutualFundLayout");
+                string pluginAppDataPath = Path.Combine(uFTAppDataRootDirPath, MutualFundConstants.WORKSPACE_LAYOUT);
                 // A missing folder or file means no saved layout, and the grid keeps its XAML
                 // columns.
                 if (!Directory.Exists(pluginAppDataPath))
                 {
                     return;
                 }
-                string layoutFilePath = Path.Combine(pluginAppDataPath, "MFHoldingsLayout.xml");
+                string layoutFilePath = Path.Combine(pluginAppDataPath, MutualFundConstants.MF_HOLDINGS_LAYOUT);
                 if (!File.Exists(layoutFilePath))
                 {
                     return;

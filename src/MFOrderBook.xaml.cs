@@ -111,7 +111,7 @@ namespace MutualFundPlugin
                 {
                     return;
                 }
-                string pluginAppDataPath = Path.Combine(uFTAppDataRootDirPath, "MutualFundLayout");
+                string pluginAppDataPath = Path.Combine(uFTAppDataRootDirPath, MutualFundConstants.WORKSPACE_LAYOUT);
                 if(!Directory.Exists(pluginAppDataPath))
                 {
                     Directory.CreateDirectory(pluginAppDataPath);
@@ -120,12 +120,12 @@ namespace MutualFundPlugin
                 #region NormalOrder
                 // The normal and SIP grids are saved to separate files. A document or grid that is
                 // not yet created is skipped.
-                string layoutFilePath = Path.Combine(pluginAppDataPath, "MFNormalOrdBook.xml");
+                string layoutFilePath = Path.Combine(pluginAppDataPath, MutualFundConstants.MF_NRML_ORDBK_LAYOUT);
                 this.ViewMfBook.docNormalBook?.uiNormalOrderBookOpen?.SaveLayoutToXml(layoutFilePath);
                 #endregion NormalOrder
 
                 #region SIPOrder            
-                string sipFilePath = Path.Combine(pluginAppDataPath, "MFSipOrdBook.xml");
+                string sipFilePath = Path.Combine(pluginAppDataPath, MutualFundConstants.MF_SIP_ORDBK_LAYOUT);
                 this.ViewMfBook.docSipBook?.uiSIPOrderBookOpen?.SaveLayoutToXml(sipFilePath);
                 #endregion SIPOrder
             }
@@ -141,20 +141,20 @@ namespace MutualFundPlugin
                 {
                     return;
                 }
-                string pluginAppDataPath = Path.Combine(uFTAppDataRootDirPath, "MutualFundLayout");
+                string pluginAppDataPath = Path.Combine(uFTAppDataRootDirPath, MutualFundConstants.WORKSPACE_LAYOUT);
                 if(!Directory.Exists(pluginAppDataPath))
                 {
                     return;
                 }
                 // The SIP layout is read only after the normal layout file is found. If that file
                 // is missing, neither grid is restored.
-                string layoutFilePath = Path.Combine(pluginAppDataPath, "MFNormalOrdBook.xml");
+                string layoutFilePath = Path.Combine(pluginAppDataPath, MutualFundConstants.MF_NRML_ORDBK_LAYOUT);
                 if(!File.Exists(layoutFilePath))
                 {
                     return;
                 }
                 this.ViewMfBook.docNormalBook.uiNormalOrderBookOpen.RestoreLayoutFromXml(layoutFilePath);
-                string sipFilePath = Path.Combine(pluginAppDataPath, "MFSipOrdBook.xml");
+                string sipFilePath = Path.Combine(pluginAppDataPath, MutualFundConstants.MF_SIP_ORDBK_LAYOUT);
                 if(!File.Exists(sipFilePath))
                 {
                     return;

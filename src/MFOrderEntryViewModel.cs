@@ -35,7 +35,7 @@ namespace MutualFundPlugin
         /// <summary>
         /// The exchange passed with the account hint when an account is selected.
         /// </summary>
-        public string Exchange = "BSTAR";
+        public string Exchange = MutualFundConstants.EXCH_BSTAR;
         public string _placebtntxt = "Place Order";
         public string _DPAccountId;
         public bool _allowmodify = true;
@@ -83,8 +83,8 @@ namespace MutualFundPlugin
         {
             SchemeCodeList = new ObservableCollection<string>();
             TxnTypeList = new List<string>();
-            TxnTypeList.Add("FRESH");
-            TxnTypeList.Add("ADDITIONAL");
+            TxnTypeList.Add(MutualFundConstants.TXN_TYPE_FRESH);
+            TxnTypeList.Add(MutualFundConstants.TXN_TYPE_ADDITIONAL);
             cmdPlaceOrder = new RelayCommand(() => { PlaceOrder(); });
             cmdResetUI = new RelayCommand(() => { ResetUi(); });
 
@@ -658,7 +658,7 @@ namespace MutualFundPlugin
             if (targetwin != null && item != null)
             {
                 targetwin.ScripSearchBox.SetExchTrdSym(item.Exchange, item.Token, true);
-                SelectedTxnType = "ADDITIONAL";
+                SelectedTxnType = MutualFundConstants.TXN_TYPE_ADDITIONAL;
                 MFWatchItem info = MutualFundStores.scripstore.GetScripInfo(item.Exchange + "|" + item.Token);
                 if(info != null)
                 {
@@ -680,7 +680,7 @@ namespace MutualFundPlugin
             if (targetwin != null && item != null)
             {
                 targetwin.ScripSearchBox.SetExchTrdSym(item.Exchange, item.Token, true);
-                SelectedTxnType = "FRESH";
+                SelectedTxnType = MutualFundConstants.TXN_TYPE_FRESH;
                 Amount = item.Price;
             }
         }
@@ -942,17 +942,17 @@ namespace MutualFundPlugin
             Amount = item.Price;
             SelectedTxnType = item.PurchaseType;
             // Any DpTrans value other than "P" or "N" is shown as CDSL.
-            if (item.DpTrans == "P")
+            if (item.DpTrans == MutualFundConstants.TXN_MODE_PHYSICAL_P)
             {
-                SelectedTxnMode = "PHYSICAL";
+                SelectedTxnMode = MutualFundConstants.TXN_MODE_PHYSICAL;
             }
-            else if (item.DpTrans == "N")
+            else if (item.DpTrans == MutualFundConstants.TXN_MODE_NSDL_N)
             {
-                SelectedTxnMode = "NSDL";
+                SelectedTxnMode = MutualFundConstants.TXN_MODE_NSDL;
             }
             else
             {
-                SelectedTxnMode = "CDSL";
+                SelectedTxnMode = MutualFundConstants.TXN_MODE_CDSL;
             }
             WindowTitle = "Modify Mutual Fund";
         }
@@ -978,13 +978,13 @@ namespace MutualFundPlugin
                     // example "12..." gives CDSL and "IN..." gives NSDL.
                     if (Char.IsDigit(details.DpAcctNums[0][0]))
                     {
-                        poParams.DpTrans = "CDSL";
+                        poParams.DpTrans = MutualFundConstants.TXN_MODE_CDSL;
                         string remarks = "Place MF Order for Mutual Fund :" + poParams.TradingSymbol + " Quantity :" + poParams.QtyToFill.ToString()+ " DP Trans :"+ poParams.DpTrans;
                         OrderHandler.PlaceMFOrder(new OnResponse(OnPlaceOrderResponse), poParams, remarks);
                     }
                     else
                     {
-                        poParams.DpTrans = "NSDL";
+                        poParams.DpTrans = MutualFundConstants.TXN_MODE_NSDL;
                         string remarks = "Place MF Order for Mutual Fund :" + poParams.TradingSymbol + " Quantity :" + poParams.QtyToFill.ToString() + " DP Trans :" + poParams.DpTrans;
                         OrderHandler.PlaceMFOrder(new OnResponse(OnPlaceOrderResponse), poParams, remarks);
                     }

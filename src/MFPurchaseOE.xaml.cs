@@ -45,7 +45,7 @@ namespace MutualFundPlugin
                 ClientSearchBox.SetAccountSelectionCallBack(ViewOrderEntry.AccountSelectionCallBack);
 
                 ScripSearchBox.SetTargetDbRef(MutualFundStores.uftdb);
-                ScripSearchBox.SetExchToLookUp("BSTAR");
+                ScripSearchBox.SetExchToLookUp(MutualFundConstants.EXCH_BSTAR);
                 ScripSearchBox.HideSearchButton(false);
                 ScripSearchBox.SetScripSelectionCallBack(MutualFundStores._viewMForderentry.OnScripSelection);
                 ScripSearchBox.ShowHideColumns(false, false, false, false, true, false, false, false, false, true, false);

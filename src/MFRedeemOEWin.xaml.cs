@@ -34,7 +34,7 @@ namespace MutualFundPlugin
             ClientSearchBox.SetAccountSelectionCallBack(ViewRedeem.AccountSelectionCallBack);
 
             ScripSearchBox.SetTargetDbRef(MutualFundStores.uftdb);
-            ScripSearchBox.SetExchToLookUp("BSTAR");
+            ScripSearchBox.SetExchToLookUp(MutualFundConstants.EXCH_BSTAR);
             ScripSearchBox.HideSearchButton(false);
             ScripSearchBox.SetScripSelectionCallBack(MutualFundStores._viewMFRedeementry.OnScripSelection);
             ScripSearchBox.ShowHideColumns(false, false, false, false, true, false, false, false, false, true, false);

@@ -461,7 +461,7 @@ namespace MutualFundPlugin
 
                     if (oTmp != null)
                     {
-                        if (sEchoback == "MFMktWatch")
+                        if (sEchoback == MutualFundConstants.NOREN_CFG_GET_MFWATCHGROUP)
                         {
                             MarketWatchStore.AddToPreDefinedGrp(oTmp);
                         }

@@ -29,7 +29,7 @@ namespace MutualFundPlugin
 
             ScripSearchBox.SetTargetDbRef(MutualFundStores.uftdb);
             ScripSearchBox.SetScripSelectionCallBack(MutualFundStores._viewSiporderentry.OnScripSelection);
-            ScripSearchBox.SetExchToLookUp("BSTAR");
+            ScripSearchBox.SetExchToLookUp(MutualFundConstants.EXCH_BSTAR);
             ScripSearchBox.HideSearchButton(false);
             ScripSearchBox.ShowHideColumns(false, false, false, false, true, false, false, false, false, true, false);
             ScripSearchBox.SetColumnWidth("CompanyName", 400);

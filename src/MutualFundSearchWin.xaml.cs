@@ -133,7 +133,7 @@ namespace MutualFundPlugin
             if (!isscriploaded)
             {
                 ScripSearchBox.SetTargetDbRef(MutualFundStores.uftdb);
-                ScripSearchBox.SetExchToLookUp("BSTAR");
+                ScripSearchBox.SetExchToLookUp(MutualFundConstants.EXCH_BSTAR);
                 ScripSearchBox.HideSearchButton(false);
                 ScripSearchBox.SetScripSelectionCallBack(() => ViewWatch.OnScripSelection());
                 ScripSearchBox.ShowHideColumns(false, false, false, false, true, false, false, false, false, true, false);
@@ -174,10 +174,10 @@ namespace MutualFundPlugin
                 string appDataPath = MutualFundStores.uftactions.GetApplicationAppDataPath();
                 if (string.IsNullOrEmpty(appDataPath)) return;
 
-                string uftLayoutPath = Path.Combine(appDataPath, "MutualFundLayout");
+                string uftLayoutPath = Path.Combine(appDataPath, MutualFundConstants.WORKSPACE_LAYOUT);
                 if (!Directory.Exists(uftLayoutPath)) Directory.CreateDirectory(uftLayoutPath);
 
-                string uftLayoutXmlPath = Path.Combine(uftLayoutPath, "MFWatchLayout.xml");
+                string uftLayoutXmlPath = Path.Combine(uftLayoutPath, MutualFundConstants.MF_WATCH_LAYOUT);
 
                 uiWatchBookOpen?.SaveLayoutToXml(uftLayoutXmlPath);
 
@@ -196,10 +196,10 @@ namespace MutualFundPlugin
                 string appDataPath = MutualFundStores.uftactions.GetApplicationAppDataPath();
                 if (string.IsNullOrEmpty(appDataPath)) return;
 
-                string uftLayoutPath = Path.Combine(appDataPath, "MutualFundLayout");
+                string uftLayoutPath = Path.Combine(appDataPath, MutualFundConstants.WORKSPACE_LAYOUT);
                 if (!Directory.Exists(uftLayoutPath)) return;
 
-                string uftLayoutXmlPath = Path.Combine(uftLayoutPath, "MFWatchLayout.xml");
+                string uftLayoutXmlPath = Path.Combine(uftLayoutPath, MutualFundConstants.MF_WATCH_LAYOUT);
                 if (!File.Exists(uftLayoutXmlPath)) return;
 
                 uiWatchBookOpen.RestoreLayoutFromXml(uftLayoutXmlPath);

@@ -53,10 +53,8 @@ namespace MutualFundPlugin
             if (!string.IsNullOrEmpty(strEchBack))
                 by = Encoding.ASCII.GetBytes(strEchBack);
 
-             // Uses the literal "smGtInf", which has the same value as NOREN_GETSCRIP_INFO; if
-             // that constant changes, this literal must change with it.
-             MutualFundStores.NorenApi.NorenApi_RegisterRequest("smGtInf", new NorenApiResponse<Scripdetails>(OnScripInfo), MutualFundStores.NorenApi.GetRequestEndPoint());
-             MutualFundStores.NorenApi.NorenApi_SendRequest("Get Scrips Info : " + strExch + "|" + strToken, MutualFundStores.NorenApi.GetRequestEndPoint(), "smGtInf", olist, by);
+             MutualFundStores.NorenApi.NorenApi_RegisterRequest(MutualFundConstants.NOREN_GETSCRIP_INFO, new NorenApiResponse<Scripdetails>(OnScripInfo), MutualFundStores.NorenApi.GetRequestEndPoint());
+             MutualFundStores.NorenApi.NorenApi_SendRequest("Get Scrips Info : " + strExch + "|" + strToken, MutualFundStores.NorenApi.GetRequestEndPoint(), MutualFundConstants.NOREN_GETSCRIP_INFO, olist, by);
         }
         /// <summary>
         /// The product is fixed to "C", and the client id is sent back as echo bytes so the

@@ -457,13 +457,13 @@ namespace MutualFundPlugin
                 string sEchoback = System.Text.Encoding.ASCII.GetString(EchoBack);
                 if (!IsEndofResp)
                 {
-                    OmsProtos.ConfigData oTmp = oRespParams as OmsProtos.ConfigData;
+                    OmsProtos.ConfigData configData = oRespParams as OmsProtos.ConfigData;
 
-                    if (oTmp != null)
+                    if (configData != null)
                     {
                         if (sEchoback == MutualFundConstants.NOREN_CFG_GET_MFWATCHGROUP)
                         {
-                            MarketWatchStore.AddToPreDefinedGrp(oTmp);
+                            MarketWatchStore.AddToPreDefinedGrp(configData);
                         }
 
                     }
@@ -495,17 +495,17 @@ namespace MutualFundPlugin
                         // Saved data is "Exchange-Token" entries joined by '|'. Empty entries,
                         // such as one after a trailing '|', are skipped. Each non-empty entry must
                         // contain a '-' so that both parts exist.
-                        List<string> tp = res.Data.Split('|').ToList<string>();
-                        foreach (string item in tp)
+                        List<string> entries = res.Data.Split('|').ToList<string>();
+                        foreach (string item in entries)
                         {
-                            String[] ScripInfo = item.Split('-');
+                            String[] parts = item.Split('-');
                             if (!string.IsNullOrEmpty(item))
                             {
 
                                 // Scrips already in the local store are added straight away.
                                 // Unknown ones are requested, and they join the list through
                                 // OnScripInfoResponse.
-                                MFWatchItem twatchitem = MutualFundStores.scripstore.GetScripInfo(ScripInfo[0] + "|" + ScripInfo[1]);
+                                MFWatchItem twatchitem = MutualFundStores.scripstore.GetScripInfo(parts[0] + "|" + parts[1]);
                                 if (twatchitem != null)
                                 {
                                     // This check stops the same stored item from being added twice
@@ -515,7 +515,7 @@ namespace MutualFundPlugin
                                 }
                                 else
                                 {
-                                    ReqHandler.Send_GetScripsInfoRequest(OnScripInfoResponse, ScripInfo[0], ScripInfo[1], "", true);
+                                    ReqHandler.Send_GetScripsInfoRequest(OnScripInfoResponse, parts[0], parts[1], "", true);
                                 }
                             }
                         }

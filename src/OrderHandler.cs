@@ -14,9 +14,9 @@ namespace MutualFundPlugin
         /// comes back quickly already has a handler; the result is always true because nothing here
         /// checks whether the send succeeded.
         /// </summary>
-        public static bool PlaceMFOrder(OnResponse OnGetPlceBasketResponse, PlaceOrderParams orderparams,string sMsg="")
+        public static bool PlaceMFOrder(OnResponse OnGetPlaceOrderResponse, PlaceOrderParams orderparams,string sMsg="")
         {
-            MutualFundStores.NorenApi.NorenApi_RegisterRequest(MutualFundConstants.PLACE_MF_ORDER, new NorenApiResponse<OrderAck>(OnGetPlceBasketResponse), MutualFundStores.NorenApi.GetOrderEndPoint());
+            MutualFundStores.NorenApi.NorenApi_RegisterRequest(MutualFundConstants.PLACE_MF_ORDER, new NorenApiResponse<OrderAck>(OnGetPlaceOrderResponse), MutualFundStores.NorenApi.GetOrderEndPoint());
             var olist = MutualFundUtils.ProtoSerialize<PlaceOrderParams>(orderparams);
             MutualFundStores.NorenApi.NorenApi_SendRequest(sMsg, MutualFundStores.NorenApi.GetOrderEndPoint(), MutualFundConstants.PLACE_MF_ORDER, olist);
             return true;

@@ -17,21 +17,21 @@ namespace MutualFundPlugin
         /// GET_MF_ORDER_USER has the same string as GET_MF_ORDERS, so both constants share one
         /// registered handler slot.
         /// </summary>
-        public static bool SendGetAllMFOrders(OnResponse OnGetPlceBasketResponse, string UserId)
+        public static bool SendGetAllMFOrders(OnResponse OnGetMFOrdersResponse, string UserId)
         {
             KeyFields kf = new KeyFields();
             kf.Keys.Add(UserId);
-            MutualFundStores.NorenApi.NorenApi_RegisterRequest(MutualFundConstants.GET_MF_ORDER_USER, new NorenApiResponse<SafBroadcastParams>(OnGetPlceBasketResponse), MutualFundStores.NorenApi.GetRequestEndPoint());
+            MutualFundStores.NorenApi.NorenApi_RegisterRequest(MutualFundConstants.GET_MF_ORDER_USER, new NorenApiResponse<SafBroadcastParams>(OnGetMFOrdersResponse), MutualFundStores.NorenApi.GetRequestEndPoint());
             var olist = MutualFundUtils.ProtoSerialize<KeyFields>(kf);
             MutualFundStores.NorenApi.NorenApi_SendRequest("Get All MF Orders for User " + UserId, MutualFundStores.NorenApi.GetRequestEndPoint(), MutualFundConstants.GET_MF_ORDER_USER, olist);
             return true;
         }
 
-        public static bool SendGetAllMFXSipOrders(OnResponse OnGetPlceBasketResponse, string UserId)
+        public static bool SendGetAllMFXSipOrders(OnResponse OnGetMFXSipOrdersResponse, string UserId)
         {
             KeyFields kf = new KeyFields();
             kf.Keys.Add(UserId);
-            MutualFundStores.NorenApi.NorenApi_RegisterRequest(MutualFundConstants.GET_MF_XSIP_ORDER_USER, new NorenApiResponse<SafBroadcastParams>(OnGetPlceBasketResponse), MutualFundStores.NorenApi.GetRequestEndPoint());
+            MutualFundStores.NorenApi.NorenApi_RegisterRequest(MutualFundConstants.GET_MF_XSIP_ORDER_USER, new NorenApiResponse<SafBroadcastParams>(OnGetMFXSipOrdersResponse), MutualFundStores.NorenApi.GetRequestEndPoint());
             var olist = MutualFundUtils.ProtoSerialize<KeyFields>(kf);
             MutualFundStores.NorenApi.NorenApi_SendRequest("Get All MF XSIP Orders for User " + UserId, MutualFundStores.NorenApi.GetRequestEndPoint(), MutualFundConstants.GET_MF_XSIP_ORDER_USER, olist);
             return true;
@@ -47,8 +47,8 @@ namespace MutualFundPlugin
 
             if (string.IsNullOrEmpty(strExch) || string.IsNullOrEmpty(strToken))
                 return;
-            GetScripInfo strGetScripInfo = new GetScripInfo() {ExchSeg = strExch, Token = strToken };
-            olist = MutualFundUtils.ProtoSerialize<GetScripInfo>(strGetScripInfo);
+            GetScripInfo scripInfoReq = new GetScripInfo() {ExchSeg = strExch, Token = strToken };
+            olist = MutualFundUtils.ProtoSerialize<GetScripInfo>(scripInfoReq);
 
             if (!string.IsNullOrEmpty(strEchBack))
                 by = Encoding.ASCII.GetBytes(strEchBack);

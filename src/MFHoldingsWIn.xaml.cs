@@ -2,16 +2,14 @@ namespace MutualFundPlugin
 {
     using DevExpress.Xpf.Grid;
     using NorenPlugin;
-    using MutualFundPlugin;
     using UFTrader.CustomControls;
     using System;
     using System.ComponentModel;
     using System.IO;
     using System.Windows;
-    using System.Windows.Markup;
     using System.Windows.Media.Imaging;
 
-    public partial class MFHoldingsWIn : UFT_DockWindow, IComponentConnector
+    public partial class MFHoldingsWIn : UFT_DockWindow
     {
         private Window mainWin = null;
         private MFHoldingsViewModel ViewMFHld;
@@ -27,7 +25,7 @@ namespace MutualFundPlugin
             base.DataContext = this.ViewMFHld;
             this.ViewMFHld.SetTargetWin(this);            
             this.ClientSearchBox.SetTargetDbRef(MutualFundStores.uftdb);
-            this.ClientSearchBox.SetAccountSelectionCallBack(new Action(this.ViewMFHld.AccountSelectionCallBack));            
+            this.ClientSearchBox.SetAccountSelectionCallBack(this.ViewMFHld.AccountSelectionCallBack);            
         }
 
         private void MainWindow_Closing(object sender, CancelEventArgs e)
@@ -41,7 +39,7 @@ namespace MutualFundPlugin
 
         public BitmapImage GetPluginIcon()
         {
-            return (base.TryFindResource("MFHolginIcon") as BitmapImage);
+            return base.TryFindResource("MFHolginIcon") as BitmapImage;
         }
 
         public override void OnInvokeDockWindow(object[] arrParams)
@@ -70,7 +68,7 @@ namespace MutualFundPlugin
                 this.mainWin = Window.GetWindow(this);
                 if (this.mainWin != null)
                 {
-                    this.mainWin.Closing += new CancelEventHandler(this.window_Closing);
+                    this.mainWin.Closing += this.window_Closing;
                 }
             }
         }

@@ -1,7 +1,6 @@
 namespace MutualFundPlugin
 {
     using System.Windows;
-    using System.Windows.Markup;
     using System.Windows.Media.Imaging;
     using System.ComponentModel;
     using NorenPlugin;
@@ -11,9 +10,8 @@ namespace MutualFundPlugin
     using System.IO;
     using DevExpress.Xpf.Grid;
     using DevExpress.Data.Filtering.Helpers;
-    using MutualFundPlugin;
 
-    public partial class MFOrderBook : UFT_DockWindow, IComponentConnector
+    public partial class MFOrderBook : UFT_DockWindow
     {
         private ViewMFOrderBookMain ViewMfBook;
 
@@ -33,7 +31,7 @@ namespace MutualFundPlugin
             // only when this dock window is closed.
             if(Application.Current.MainWindow != null)
             {
-                Application.Current.MainWindow.Closing += new CancelEventHandler(this.MainWindow_Closing);
+                Application.Current.MainWindow.Closing += this.MainWindow_Closing;
             }
         }
 

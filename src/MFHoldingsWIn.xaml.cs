@@ -3,7 +3,6 @@ namespace MutualFundPlugin
     using DevExpress.Xpf.Grid;
     using NorenPlugin;
     using UFTrader.CustomControls;
-    using System;
     using System.ComponentModel;
     using System.IO;
     using System.Windows;
